@@ -80,6 +80,7 @@ public class PictureGameModeController : MonoBehaviour
 
     public void InitialiseLevel()
     {
+        numberOfMoves = 0;
         startPosX = (numberOfColumns + ((numberOfColumns - 1) * offset) - 1) / -2;
         startPosY = (numberOfRows + ((numberOfRows - 1) * offset) - 1) / 2;
 
@@ -125,6 +126,7 @@ public class PictureGameModeController : MonoBehaviour
         PlayerPrefs.SetInt("game", a);
 
         pictureSprites = new List<Sprite>();
+        yourPicMode = false;
 
         Texture2D img = Resources.Load<Texture2D>("Sprites/Img" + (clickedLevel));
 
@@ -179,6 +181,8 @@ public class PictureGameModeController : MonoBehaviour
 
         PlayerPrefs.SetInt("game", a);
 
+        pictureSprites = new List<Sprite>();
+        justOnce = true;
         for (int i = 0; i < 3; i++)
         {
             for (int j = 0; j < 3; j++)
