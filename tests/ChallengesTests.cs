@@ -162,5 +162,6 @@ public class ChallengesTests : GameTest
         Assert.Equal(new[] { 3, 100, 1 }, new[] { saver.challengeLevelsStars[0], saver.challengeLevelsBestScore[0], saver.challengeLevelsPlayerMoves[0] });
         Assert.True(Find<Button>("2").interactable);
         Assert.False(Find<Button>("3").interactable);
+        Assert.True(GameObject.Find("1").transform.Find("Star3").gameObject.activeSelf);
     }
 }
