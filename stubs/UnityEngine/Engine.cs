@@ -305,10 +305,7 @@ namespace UnityEngine
         // Keeps an object and its children out of the scene, as a prefab.
         public static GameObject Prefab(GameObject go)
         {
-            foreach (Transform child in go.transform.children)
-                Prefab(child.gameObject);
-            go.inScene = false;
-            objects.Remove(go);
+            Remove(go);
             return go;
         }
 
