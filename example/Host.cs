@@ -109,18 +109,21 @@ public static class Host
         return new List<List<GameObject>>();
     }
 
-    // The board (each piece's number, or the number of the picture's piece that it shows; * when green),
-    // the active texts, then the animations played off the board.
+    // The rows of the board that are shown: each piece's number, or the number of the picture's piece
+    // that it shows; * when green.
+    public static List<string[]> BoardLabels()
+    {
+        List<List<GameObject>> board = Board(out MonoBehaviour controller);
+        return board.Select(row => row.Where(p => p.activeInHierarchy).Select(p => PieceLabel(p, controller)).ToArray()).Where(row => row.Length > 0).ToList();
+    }
+
+    // The board, the active texts, then the animations played off the board.
     public static string Show()
     {
         StringBuilder screen = new StringBuilder();
-        List<List<GameObject>> board = Board(out MonoBehaviour controller);
-        foreach (List<GameObject> row in board)
-        {
-            List<string> pieces = row.Where(p => p.activeInHierarchy).Select(p => PieceLabel(p, controller)).ToList();
-            if (pieces.Count > 0)
-                screen.AppendLine(string.Join(" ", pieces));
-        }
+        foreach (string[] row in BoardLabels())
+            screen.AppendLine(string.Join(" ", row));
+        List<List<GameObject>> board = Board(out _);
         foreach (GameObject o in EngineHost.Objects.Where(o => o.activeInHierarchy))
         {
             Text text = o.GetComponent<Text>();

@@ -66,7 +66,7 @@ public abstract class GameTest : IDisposable
     // The board as show prints it: each piece's number, with * when green.
     protected static List<string[]> Board()
     {
-        return Host.Board(out MonoBehaviour controller).Select(row => row.Where(p => p.activeInHierarchy).Select(p => Host.PieceLabel(p, controller)).ToArray()).Where(row => row.Length > 0).ToList();
+        return Host.BoardLabels();
     }
 
     protected static int InPlace(List<string[]> board)
