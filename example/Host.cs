@@ -117,7 +117,8 @@ public static class Host
         return board.Select(row => row.Where(p => p.activeInHierarchy).Select(p => PieceLabel(p, controller)).ToArray()).Where(row => row.Length > 0).ToList();
     }
 
-    // The board, the active texts, then the animations played off the board.
+    // The board, the active texts, the animations played off the board, then the sounds played since the last
+    // show and whether the music is muted.
     public static string Show()
     {
         StringBuilder screen = new StringBuilder();
@@ -136,6 +137,10 @@ public static class Host
             if (animator != null && animator.playedState != null)
                 screen.AppendLine(o.name + " > " + animator.playedState);
         }
+        if (EngineHost.played.Count > 0)
+            screen.AppendLine("sounds: " + string.Join(", ", EngineHost.played.Select(p => Array.Find(AudioManager.instance.sounds, s => s.source == p).name)));
+        EngineHost.played.Clear();
+        screen.AppendLine("music: " + (Array.Find(AudioManager.instance.sounds, s => s.loop).source.mute ? "off" : "on"));
         return screen.ToString();
     }
 
@@ -154,9 +159,9 @@ public static class Host
         return go;
     }
 
-    static Text Label(string name, GameObject parent, string text = "")
+    static Text Label(string name, GameObject parent, string text = "", bool active = true)
     {
-        Text label = Obj(name, parent).AddComponent<Text>();
+        Text label = Obj(name, parent, active).AddComponent<Text>();
         label.text = text;
         return label;
     }
@@ -210,8 +215,8 @@ public static class Host
         audio.soundsOn = audio.musicOn = true;
         StartSceneManager start = Obj("GameManager").AddComponent<StartSceneManager>();
         start.scoreText = Label("Score", null);
-        start.soundOffSprite = Obj("SoundOff");
-        start.musicOffSprite = Obj("MusicOff");
+        start.soundOffSprite = Label("SoundOff", null, "sound off").gameObject;
+        start.musicOffSprite = Label("MusicOff", null, "music off").gameObject;
         Obj("SoundAndMusicOnOff").AddComponent<SoundAndMusicOnOff>().startSceneManager = start;
 
         GameObject achievement = Obj("Achievement");
@@ -221,7 +226,7 @@ public static class Host
         component.AchNumberText = Label("Number", achievement);
         component.image = Obj("Background", achievement).AddComponent<Image>();
         component.CheckedAchImg = Obj("Checked", achievement).AddComponent<Image>();
-        component.ClaimButton = Obj("ClaimButton", achievement, false).AddComponent<Button>();
+        component.ClaimButton = Label("ClaimButton", achievement, "Claim", false).gameObject.AddComponent<Button>();
         component.ClaimButton.interactable = false;
         AchievementsManager achievements = Obj("AchievmentsManager").AddComponent<AchievementsManager>();
         achievements.achievmentPref = EngineHost.Prefab(achievement);
@@ -273,10 +278,10 @@ public static class Host
         button.AddComponent<Button>();
         ChallegnesLevelButton levelButton = button.AddComponent<ChallegnesLevelButton>();
         levelButton.levelText = Label("LevelText", button);
-        levelButton.Lock = Obj("Lock", button);
-        levelButton.star1 = Obj("Star1", button, false);
-        levelButton.star2 = Obj("Star2", button, false);
-        levelButton.star3 = Obj("Star3", button, false);
+        levelButton.Lock = Label("Lock", button, "locked").gameObject;
+        levelButton.star1 = Label("Star1", button, "*", false).gameObject;
+        levelButton.star2 = Label("Star2", button, "*", false).gameObject;
+        levelButton.star3 = Label("Star3", button, "*", false).gameObject;
         GameObject levelsHolder = Obj("LevelsHolder");
         GameObject content = Obj("Content", levelsHolder);
         GameObject inGame = Obj("InGameHolder", null, false);

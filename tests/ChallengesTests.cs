@@ -157,7 +157,7 @@ public class ChallengesTests : GameTest
         Play("LevelManager.LevelButtonClick 1", "swipe 3 1 right");
         OpenChallenges();
 
-        Assert.Equal(2, Output.Split("Could not find file").Length - 1);
+        Assert.Equal(2, Log.Split("Could not find file").Length - 1);
         Assert.Equal(55, saver.challengeLevelsNumbers.Count);
         Assert.Equal(new[] { 3, 100, 1 }, new[] { saver.challengeLevelsStars[0], saver.challengeLevelsBestScore[0], saver.challengeLevelsPlayerMoves[0] });
         Assert.True(Find<Button>("2").interactable);

@@ -13,21 +13,28 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string folder = Path.Combine(Path.GetTempPath(), "puzzle-tests", Guid.NewGuid().ToString());
     readonly StringWriter output = new StringWriter();
+    readonly StringWriter log = new StringWriter();
     readonly TextWriter console = Console.Out;
+    readonly TextWriter error = Console.Error;
 
     protected GameTest()
     {
         Directory.CreateDirectory(folder);
         Console.SetOut(output);
+        Console.SetError(log);
     }
 
     public void Dispose()
     {
         Console.SetOut(console);
+        Console.SetError(error);
         Directory.Delete(folder, true);
     }
 
     protected string Output { get { return output.ToString(); } }
+
+    // What the scripts' Debug.Log and LogWarning wrote.
+    protected string Log { get { return log.ToString(); } }
 
     protected void Play(params string[] actions)
     {

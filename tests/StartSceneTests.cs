@@ -76,7 +76,7 @@ public class StartSceneTests : GameTest
         Assert.Single(EngineHost.Objects, o => o.GetComponent<AudioManager>() != null);
         Assert.Equal(1, TimesPlayed("Bg"));
         AudioManager.instance.Play("Fanfare");
-        Assert.Contains("Sound: Fanfare not found!", Output);
+        Assert.Contains("Sound: Fanfare not found!", Log);
     }
 
     [Fact]

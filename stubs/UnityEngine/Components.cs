@@ -168,6 +168,7 @@ namespace UnityEngine
         public void Play()
         {
             timesPlayed++;
+            EngineHost.played.Add(this);
         }
     }
 

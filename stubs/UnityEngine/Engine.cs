@@ -243,6 +243,8 @@ namespace UnityEngine
         static int pendingScene = -1;
         internal static int activeScene;
         internal static int frame;
+        // The sounds played, in order, for the host to read and clear.
+        public static List<AudioSource> played = new List<AudioSource>();
 
         public static IEnumerable<GameObject> Objects
         {
@@ -256,6 +258,7 @@ namespace UnityEngine
             scenes.Clear();
             pendingScene = -1;
             frame = 0;
+            played.Clear();
             Time.time = 0;
             Input.SetMouse(Vector3.zero, false);
         }
