@@ -116,10 +116,15 @@ public class EndlessTests : GameTest
         Play("UIControll.BackButton");
         Assert.Equal(3, Board().Count);
         Assert.True(!Shown("ResetMenu") && Shown("InGameButtons"));
+        List<string[]> before = Board();
+        Play("swipe 3 3 left");
+        Assert.Equal(before[2].Skip(1).Concat(before[2].Take(1)).Select(Number), Board()[2].Select(Number));
 
-        Play("UIControll.ResetInGameButton", "UIControll.ResetGame");
+        Play("UIControll.ResetInGameButton");
+        Assert.Equal(new[] { "3", "3" }, new[] { TextOf("Rows"), TextOf("Columns") });
+        Play("UIControll.RowMinus", "UIControll.ColumnsPlus", "UIControll.ResetGame");
         Assert.Equal(2, Board().Count);
-        Assert.Equal(9, Board()[0].Length);
+        Assert.Equal(4, Board()[0].Length);
     }
 
     [Fact]

@@ -24,6 +24,25 @@ public class StartSceneTests : GameTest
     }
 
     [Fact]
+    public void AScoreFileThatCannotBeReadIsKeptByTheStartAndByEachModesWin()
+    {
+        string path = Path.Combine(folder, "ScoreGameData.dat");
+        File.WriteAllText(path, "damaged");
+        Host.Start(folder);
+        Assert.Equal("0", TextOf("Score"));
+
+        Play("GameManager.LoadScene 1");
+        OneMoveFromSolved();
+        Play("swipe 1 1 right", "UIControll.BackButtonScene", "GameManager.LoadScene 3", "LevelManager.LevelButtonClick 1", "swipe 3 1 right");
+        Assert.Equal("Score: 100", TextOf("ScoreText"));
+        Play("ChallengesGameManager.BackButtonScene", "GameManager.LoadScene 2", "LevelManager.LevelButtonClick 1", "LevelManager.DifficultyButtonClick 1");
+        OneMoveFromSolved();
+        Play("swipe 1 1 right");
+        Assert.Equal("Score: 1200", TextOf("ScoreText"));
+        Assert.Equal("damaged", File.ReadAllText(path));
+    }
+
+    [Fact]
     public void ModeButtonsOpenEachModeAndItsBackButtonComesBackToTheSavedScore()
     {
         SaveScore(new ScoreGameData { Score = 1234 });

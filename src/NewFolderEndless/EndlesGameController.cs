@@ -563,10 +563,10 @@ public class EndlesGameController : MonoBehaviour
         try
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
-            dataStream = File.Create(Application.persistentDataPath + "/ScoreGameData.dat");
 
             if (scoreGameData != null)
             {
+                dataStream = File.Create(Application.persistentDataPath + "/ScoreGameData.dat");
                 scoreGameData.EndlessWins = endlessWins;
                 binaryFormatter.Serialize(dataStream, scoreGameData);
             }

@@ -27,6 +27,10 @@ public class UIControll : MonoBehaviour
 
     public void BackButton()
     {
+        endlesGameController.numberOfRows = endlesGameController.PuzzleGet.Count;
+        endlesGameController.numberOfColumns = endlesGameController.PuzzleGet[0].Count;
+        numberOfRows.text = endlesGameController.numberOfRows.ToString();
+        numberOfColumns.text = endlesGameController.numberOfColumns.ToString();
         endlesGameController.ShowCubes();
         resetMeni.SetActive(false);
         inGameButtons.SetActive(true);

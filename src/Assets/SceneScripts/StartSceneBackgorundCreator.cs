@@ -52,7 +52,7 @@ public class StartSceneBackgorundCreator : MonoBehaviour
         {
             brojevi++;
             GameObject shot = Instantiate(TextSpritPref, LeftShooter.transform) as GameObject;
-            TextSpritPref.GetComponentInChildren<Text>().text = UnityEngine.Random.Range(1, 99).ToString();
+            shot.GetComponentInChildren<Text>().text = UnityEngine.Random.Range(1, 99).ToString();
             shot.transform.eulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
             shot.GetComponent<Rigidbody2D>().AddForce(new Vector2(horizontal, upForce) * LeftForce);
         }
@@ -77,7 +77,7 @@ public class StartSceneBackgorundCreator : MonoBehaviour
         {
             brojevi++;
             GameObject shot = Instantiate(TextSpritPref, RightShooter.transform) as GameObject;
-            TextSpritPref.GetComponentInChildren<Text>().text = UnityEngine.Random.Range(1, 99).ToString();
+            shot.GetComponentInChildren<Text>().text = UnityEngine.Random.Range(1, 99).ToString();
             shot.transform.eulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
             shot.GetComponent<Rigidbody2D>().AddForce(new Vector2(-horizontal, upForce) * LeftForce);
         }
@@ -101,7 +101,7 @@ public class StartSceneBackgorundCreator : MonoBehaviour
         {
             brojevi++;
             GameObject shot = Instantiate(TextSpritPref, TopShooter.transform) as GameObject;
-            TextSpritPref.GetComponentInChildren<Text>().text = UnityEngine.Random.Range(1, 99).ToString();
+            shot.GetComponentInChildren<Text>().text = UnityEngine.Random.Range(1, 99).ToString();
             shot.transform.eulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
             shot.GetComponent<Rigidbody2D>().AddForce(new Vector2(horizontal, 0.5f) * LeftForce);
         }

@@ -542,9 +542,9 @@ public class ChallengesGameController : MonoBehaviour
         try
         {
             var bfa = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-            bf = System.IO.File.Create(Application.persistentDataPath + "/ScoreGameData.dat");
             if (scoreGameData != null)
             {
+                bf = System.IO.File.Create(Application.persistentDataPath + "/ScoreGameData.dat");
                 scoreGameData.Score = globalScore;
                 scoreGameData.Stars = globalStars;
                 scoreGameData.ChallengesPuzzle = completedPuzzles;

@@ -24,6 +24,11 @@ public class AchievmentComponent : MonoBehaviour
        
         ClaimButton.interactable = false;
         LoadScore();
+        if (claimedAchievements == null)
+        {
+            ClaimButton.interactable = true;
+            return;
+        }
         globalScore += reward;
         claimedAchievements[number] = true;
         SaveScore();

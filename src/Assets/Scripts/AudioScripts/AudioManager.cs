@@ -54,7 +54,7 @@ public class AudioManager : MonoBehaviour
 
     void Start()
     {
-        Play("Bg");
+        Array.Find(sounds, sound => sound.name == "Bg").source.Play();
 
         if (!musicOn)
         {

@@ -18,13 +18,14 @@ public class StartSceneManager : MonoBehaviour
 
     private void Awake()
     {
-        //every mode saves only over a file it could load, so the first start makes it
+        //every mode saves only over a file it could load, so the first start makes it (or an empty one); a file it can't read is kept
         LoadScore();
         if (scoreGameData == null)
         {
             scoreGameData = new ScoreGameData();
             scoreGameData.AchievmentsClaimed = new bool[30];
-            SaveScore();
+            if (!File.Exists(Application.persistentDataPath + "/ScoreGameData.dat") || new FileInfo(Application.persistentDataPath + "/ScoreGameData.dat").Length == 0)
+                SaveScore();
         }
         soundsOn = PlayerPrefs.GetInt("soundsOff") == 0;
         musicOn = PlayerPrefs.GetInt("musicOff") == 0;

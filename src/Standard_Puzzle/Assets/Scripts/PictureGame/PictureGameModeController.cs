@@ -763,9 +763,9 @@ public class PictureGameModeController : MonoBehaviour
         try
         {
             BinaryFormatter bf = new BinaryFormatter();
-            file = File.Create(Application.persistentDataPath + "/ScoreGameData.dat");
             if (scoreGameData != null)
             {
+                file = File.Create(Application.persistentDataPath + "/ScoreGameData.dat");
                 scoreGameData.Score = globalScore;
                 scoreGameData.Stars = globalStars;
                 scoreGameData.PicturePuzzle = completedPuzzles;
