@@ -24,7 +24,8 @@ public class StartSceneManager : MonoBehaviour
         {
             scoreGameData = new ScoreGameData();
             scoreGameData.AchievmentsClaimed = new bool[30];
-            if (!File.Exists(Application.persistentDataPath + "/ScoreGameData.dat") || new FileInfo(Application.persistentDataPath + "/ScoreGameData.dat").Length == 0)
+            FileInfo saved = new FileInfo(Application.persistentDataPath + "/ScoreGameData.dat");
+            if (!saved.Exists || saved.Length == 0)
                 SaveScore();
         }
         soundsOn = PlayerPrefs.GetInt("soundsOff") == 0;
