@@ -48,7 +48,7 @@ public class ChallengesLevelManager : MonoBehaviour
     {
         for (int i = 0; i < challengesLevelsNumbers.Count; i++)
         {
-            GameObject newButton = Instantiate(ChbuttonPref) as GameObject;
+            GameObject newButton = Instantiate(ChbuttonPref);
 
             ChallegnesLevelButton button = newButton.GetComponent<ChallegnesLevelButton>();
             newButton.name = "" + (i+1);

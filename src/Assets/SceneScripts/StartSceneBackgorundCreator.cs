@@ -43,7 +43,7 @@ public class StartSceneBackgorundCreator : MonoBehaviour
         if (tmp == 1)
         {
             slike++;
-            GameObject shot = Instantiate(JustSpritePref, LeftShooter.transform) as GameObject;
+            GameObject shot = Instantiate(JustSpritePref, LeftShooter.transform);
             shot.GetComponent<Image>().sprite = Sprites[randomSprite];
             shot.transform.eulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
             shot.GetComponent<Rigidbody2D>().AddForce(new Vector2(horizontal, upForce) * LeftForce);
@@ -51,7 +51,7 @@ public class StartSceneBackgorundCreator : MonoBehaviour
         else
         {
             brojevi++;
-            GameObject shot = Instantiate(TextSpritPref, LeftShooter.transform) as GameObject;
+            GameObject shot = Instantiate(TextSpritPref, LeftShooter.transform);
             shot.GetComponentInChildren<Text>().text = UnityEngine.Random.Range(1, 99).ToString();
             shot.transform.eulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
             shot.GetComponent<Rigidbody2D>().AddForce(new Vector2(horizontal, upForce) * LeftForce);
@@ -68,7 +68,7 @@ public class StartSceneBackgorundCreator : MonoBehaviour
         if (tmp == 1)
         {
             slike++;
-            GameObject shot = Instantiate(JustSpritePref, RightShooter.transform) as GameObject;
+            GameObject shot = Instantiate(JustSpritePref, RightShooter.transform);
             shot.GetComponent<Image>().sprite = Sprites[randomSprite];
             shot.transform.eulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
             shot.GetComponent<Rigidbody2D>().AddForce(new Vector2(-horizontal, upForce) * LeftForce);
@@ -76,7 +76,7 @@ public class StartSceneBackgorundCreator : MonoBehaviour
         else
         {
             brojevi++;
-            GameObject shot = Instantiate(TextSpritPref, RightShooter.transform) as GameObject;
+            GameObject shot = Instantiate(TextSpritPref, RightShooter.transform);
             shot.GetComponentInChildren<Text>().text = UnityEngine.Random.Range(1, 99).ToString();
             shot.transform.eulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
             shot.GetComponent<Rigidbody2D>().AddForce(new Vector2(-horizontal, upForce) * LeftForce);
@@ -92,7 +92,7 @@ public class StartSceneBackgorundCreator : MonoBehaviour
         if (tmp == 1)
         {
             slike++;
-            GameObject shot = Instantiate(JustSpritePref, TopShooter.transform) as GameObject;
+            GameObject shot = Instantiate(JustSpritePref, TopShooter.transform);
             shot.GetComponent<Image>().sprite = Sprites[randomSprite];
             shot.transform.eulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
             shot.GetComponent<Rigidbody2D>().AddForce(new Vector2(horizontal, 0.5f) * LeftForce);
@@ -100,7 +100,7 @@ public class StartSceneBackgorundCreator : MonoBehaviour
         else
         {
             brojevi++;
-            GameObject shot = Instantiate(TextSpritPref, TopShooter.transform) as GameObject;
+            GameObject shot = Instantiate(TextSpritPref, TopShooter.transform);
             shot.GetComponentInChildren<Text>().text = UnityEngine.Random.Range(1, 99).ToString();
             shot.transform.eulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
             shot.GetComponent<Rigidbody2D>().AddForce(new Vector2(horizontal, 0.5f) * LeftForce);

@@ -144,7 +144,7 @@ public class AchievementsManager : MonoBehaviour
         {
             foreach (Achievement achiev in achList.Value)
             {
-                GameObject achiev1 = Instantiate(achievmentPref) as GameObject;
+                GameObject achiev1 = Instantiate(achievmentPref);
                 //hold list to update
                 AchievmentsList.Add(achiev1);
                 AchievmentComponent ef = achiev1.GetComponent<AchievmentComponent>();

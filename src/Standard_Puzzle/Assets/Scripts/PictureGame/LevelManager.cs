@@ -32,7 +32,7 @@ public class LevelManager : MonoBehaviour
     {
         for (int i = 0; i < picturePuzzleGameSaver.picturePuzzleLevels.Length; i++)
         {
-            GameObject newButton = Instantiate(buttonPref) as GameObject;
+            GameObject newButton = Instantiate(buttonPref);
 
             ChallegnesLevelButton button = newButton.GetComponent<ChallegnesLevelButton>();
             newButton.name = "" + (i + 1);
