@@ -538,17 +538,17 @@ public class ChallengesGameController : MonoBehaviour
 
     void SaveScoreAndStars()
     {
-        System.IO.FileStream bf = null;
+        System.IO.FileStream file = null;
         try
         {
-            var bfa = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             if (scoreGameData != null)
             {
-                bf = System.IO.File.Create(Application.persistentDataPath + "/ScoreGameData.dat");
+                file = System.IO.File.Create(Application.persistentDataPath + "/ScoreGameData.dat");
                 scoreGameData.Score = globalScore;
                 scoreGameData.Stars = globalStars;
                 scoreGameData.ChallengesPuzzle = completedPuzzles;
-                bfa.Serialize(bf, scoreGameData);
+                bf.Serialize(file, scoreGameData);
             }
         }
         catch (System.Exception e)
@@ -557,20 +557,20 @@ public class ChallengesGameController : MonoBehaviour
         }
         finally
         {
-            if (bf != null)
-                bf.Close();
+            if (file != null)
+                file.Close();
         }
     }
 
     void LoadScoreAndStars()
     {
-        System.IO.FileStream bf = null;
+        System.IO.FileStream file = null;
 
         try
         {
-            var bfa = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-            bf = System.IO.File.Open(Application.persistentDataPath + "/ScoreGameData.dat", System.IO.FileMode.Open);
-            scoreGameData = (ScoreGameData)bfa.Deserialize(bf);
+            var bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            file = System.IO.File.Open(Application.persistentDataPath + "/ScoreGameData.dat", System.IO.FileMode.Open);
+            scoreGameData = (ScoreGameData)bf.Deserialize(file);
             //Save data to variables
             if (scoreGameData != null)
             {
@@ -586,8 +586,8 @@ public class ChallengesGameController : MonoBehaviour
         }
         finally
         {
-            if (bf != null)
-                bf.Close();
+            if (file != null)
+                file.Close();
         }
     }
 

@@ -104,11 +104,11 @@ public class ChallengesGameSaver : MonoBehaviour
 
     void SavegameDataCh()
     {
-        System.IO.FileStream bf = null;
+        System.IO.FileStream file = null;
         try
         {
-            var bfa = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-            bf = System.IO.File.Create(Application.persistentDataPath + "/GameDataCh.dat");
+            var bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            file = System.IO.File.Create(Application.persistentDataPath + "/GameDataCh.dat");
             if (gameDataCh != null)
             {
                 gameDataCh.ChallengeLevels = challengeLevels;
@@ -118,7 +118,7 @@ public class ChallengesGameSaver : MonoBehaviour
                 gameDataCh.ChallengeLevelBestScore = challengeLevelsBestScore;
                 gameDataCh.ListOfChallenges = challengeLevelsNumbers;
                 gameDataCh.IsGameStartedFirstTime = isGameStartedForTheFirstTime;
-                bfa.Serialize(bf, gameDataCh);
+                bf.Serialize(file, gameDataCh);
             }
         }
         catch (System.Exception e)
@@ -127,20 +127,20 @@ public class ChallengesGameSaver : MonoBehaviour
         }
         finally
         {
-            if (bf != null)
-                bf.Close();
+            if (file != null)
+                file.Close();
         }
     }
 
     void LoadgameDataCh()
     {
-        System.IO.FileStream bf = null;
+        System.IO.FileStream file = null;
 
         try
         {
-            var bfa = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-            bf = System.IO.File.Open(Application.persistentDataPath + "/GameDataCh.dat", System.IO.FileMode.Open);
-            gameDataCh = (GameDataCh)bfa.Deserialize(bf);
+            var bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            file = System.IO.File.Open(Application.persistentDataPath + "/GameDataCh.dat", System.IO.FileMode.Open);
+            gameDataCh = (GameDataCh)bf.Deserialize(file);
             //Save data to variables
             if (gameDataCh != null)
             {
@@ -159,8 +159,8 @@ public class ChallengesGameSaver : MonoBehaviour
         }
         finally
         {
-            if (bf != null)
-                bf.Close();
+            if (file != null)
+                file.Close();
         }
     }
 
