@@ -501,9 +501,9 @@ public class ChallengesGameController : MonoBehaviour
         }
     }
 
-    private void HandleAdResult(ShowResult ShowResult)
+    private void HandleAdResult(ShowResult result)
     {
-        switch (ShowResult)
+        switch (result)
         {
             case ShowResult.Finished:
                 Debug.Log("radi");
