@@ -44,8 +44,7 @@ public class ChallengesGameSaver : MonoBehaviour
                 {
                     if (!string.IsNullOrEmpty(value))
                     {
-                        int i1 = int.Parse(value);
-                        pom.Add(i1);
+                        pom.Add(int.Parse(value));
                     }
                 }
                 pomList.Add(pom);
