@@ -70,16 +70,16 @@ public class ChallengesGameController : MonoBehaviour
     public void ActivateLevel(List<List<int>> challengeNumbers, int numOfLevel)
     {
 
-        int vrati = PlayerPrefs.GetInt("game");
-        if (vrati % 6 == 5)
+        int odgledano = PlayerPrefs.GetInt("game");
+        if (odgledano % 6 == 5)
         {
             if (Advertisement.IsReady())
             {
                 Advertisement.Show("video");
             }
         }
-        vrati++;
-        PlayerPrefs.SetInt("game", vrati);
+        odgledano++;
+        PlayerPrefs.SetInt("game", odgledano);
 
         numberOfRows = challengeNumbers.Count;
         numberOfColumns = challengeNumbers[0].Count;

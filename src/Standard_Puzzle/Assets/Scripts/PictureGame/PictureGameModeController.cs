@@ -115,15 +115,15 @@ public class PictureGameModeController : MonoBehaviour
 
     internal void ActivateLevel(int clickedLevel, int difficulty)
     {
-        int a = PlayerPrefs.GetInt("game");
-        if(a%6 == 5 && Advertisement.IsReady())
+        int odgledano = PlayerPrefs.GetInt("game");
+        if(odgledano%6 == 5 && Advertisement.IsReady())
         {
             Advertisement.Show("video");
         }
 
-        a++;
+        odgledano++;
 
-        PlayerPrefs.SetInt("game", a);
+        PlayerPrefs.SetInt("game", odgledano);
 
         pictureSprites = new List<Sprite>();
         yourPicMode = false;
@@ -171,15 +171,15 @@ public class PictureGameModeController : MonoBehaviour
 
     internal void InitialiseYourPicture(Texture2D slika)
     {
-        int a = PlayerPrefs.GetInt("game");
-        if (a % 6 == 5 && Advertisement.IsReady())
+        int odgledano = PlayerPrefs.GetInt("game");
+        if (odgledano % 6 == 5 && Advertisement.IsReady())
         {
             Advertisement.Show("video");
         }
 
-        a++;
+        odgledano++;
 
-        PlayerPrefs.SetInt("game", a);
+        PlayerPrefs.SetInt("game", odgledano);
 
         pictureSprites = new List<Sprite>();
         justOnce = true;
