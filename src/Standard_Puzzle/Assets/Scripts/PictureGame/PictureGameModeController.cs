@@ -256,8 +256,8 @@ public class PictureGameModeController : MonoBehaviour
     {
         int betterTester = 0;
      
-        int numberOfMoves = 5;
-        for (int i = 0; i < numberOfRows * numberOfColumns * numberOfMoves; i++)
+        int movesPerPiece = 5;
+        for (int i = 0; i < numberOfRows * numberOfColumns * movesPerPiece; i++)
         {
             int left_right_Random = UnityEngine.Random.Range(0, 2);
 
