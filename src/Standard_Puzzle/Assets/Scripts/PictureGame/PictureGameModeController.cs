@@ -374,10 +374,10 @@ public class PictureGameModeController : MonoBehaviour
         }
 
         //get direction
-        const float m = 100;
+        const float minSwipeDistance = 100;
         if (mainSwitch)
         {
-            if (!stopMoving && swipeDelta.magnitude > m)
+            if (!stopMoving && swipeDelta.magnitude > minSwipeDistance)
             {
                 float x = swipeDelta.x;
                 float y = swipeDelta.y;
