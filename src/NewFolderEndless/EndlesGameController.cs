@@ -74,7 +74,7 @@ public class EndlesGameController : MonoBehaviour
 
         Debug.Log(sizeY / sizeX);
         Debug.Log(widthO / (0.68f * heightO));
-        float backSize2;
+        float camSize;
 
         if (widthO / ((0.7f) * heightO) < 1)
         {
@@ -83,14 +83,14 @@ public class EndlesGameController : MonoBehaviour
             if (sizeY / sizeX < widthO / ((0.68f) * heightO))
             {
                 Debug.Log("do vrha");
-                backSize2 = sizeX * 0.68f;
+                camSize = sizeX * 0.68f;
             }
             else
             {
                 Debug.Log("do strane");
-                backSize2 = sizeY / 2 / (widthO / heightO);
+                camSize = sizeY / 2 / (widthO / heightO);
             }
-            Debug.Log(backSize2);
+            Debug.Log(camSize);
         }
         else
         {
@@ -98,19 +98,19 @@ public class EndlesGameController : MonoBehaviour
             if (sizeY / sizeX < widthO / ((0.68f) * heightO))
             {
                 Debug.Log("do vrha");
-                backSize2 = sizeX * 0.68f;
+                camSize = sizeX * 0.68f;
             }
             else
             {
                 Debug.Log("do strana");
-                backSize2 = sizeY / 2 / (widthO / heightO);
+                camSize = sizeY / 2 / (widthO / heightO);
             }
-            Debug.Log(backSize2);
+            Debug.Log(camSize);
         }
 
 
 
-        Camera.main.orthographicSize = backSize2;
+        Camera.main.orthographicSize = camSize;
     }
     public void DestroyPreviousGame()
     {
