@@ -144,10 +144,10 @@ public class AchievementsManager : MonoBehaviour
         {
             foreach (Achievement achiev in achList.Value)
             {
-                GameObject achiev1 = Instantiate(achievmentPref);
+                GameObject newAchievment = Instantiate(achievmentPref);
                 //hold list to update
-                AchievmentsList.Add(achiev1);
-                AchievmentComponent ef = achiev1.GetComponent<AchievmentComponent>();
+                AchievmentsList.Add(newAchievment);
+                AchievmentComponent ef = newAchievment.GetComponent<AchievmentComponent>();
                 ef.name = achiev.Message;
                 ef.levelText.text = ef.name;
                 ef.rewardText.text= "Reward : " + achiev.reward;
@@ -184,7 +184,7 @@ public class AchievementsManager : MonoBehaviour
                 }
                 tmpAchiev++;
                 ef.reward = achiev.reward;
-                achiev1.transform.SetParent(Content, false);
+                newAchievment.transform.SetParent(Content, false);
             }
         }
         if (numberOfuncAch != 0)
