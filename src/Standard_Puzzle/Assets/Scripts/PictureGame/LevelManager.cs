@@ -53,7 +53,7 @@ public class LevelManager : MonoBehaviour
             newButton.transform.SetParent(Content, false);
         }
     }
-    public void RefreshLevelList2()
+    public void RefreshLevelList()
     {
         for (int i = 0; i < picturePuzzleGameSaver.picturePuzzleLevels.Length; i++)
         {

@@ -650,7 +650,7 @@ public class PictureGameModeController : MonoBehaviour
                     this.completedPuzzles++;
                 }
 
-                GameObject.Find("LevelManager").GetComponent<LevelManager>().RefreshLevelList2();
+                GameObject.Find("LevelManager").GetComponent<LevelManager>().RefreshLevelList();
 
                 SaveScoreAndStars();
 
